@@ -1,0 +1,4 @@
+using AlneZo.SetupUI;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+
+[assembly: BootstrapperApplication(typeof(Program))]
