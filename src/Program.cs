@@ -14,6 +14,8 @@ namespace AlneZo.SetupUI
 
         bool _isDetectrelatedBundle = false;
 
+        int _applyStatus = 0;
+
         protected override void Run()
         {
             // The window is built on this thread's dispatcher, which Dispatcher.Run below keeps
@@ -65,9 +67,9 @@ namespace AlneZo.SetupUI
             };
             this.PlanPackageBegin += (s, e) =>
             {
-                if(e.PackageId== "AlneZo")
+                if(e.PackageId== "AlneZo" && this.Command.Action != Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Uninstall)
                 {
-                    // This package is always planned as Repair, whatever state was detected.
+                    // Except on uninstall, this package is planned as Repair, whatever state was detected.
                     e.State = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.RequestState.Repair;
                 }
 
@@ -108,14 +110,15 @@ namespace AlneZo.SetupUI
             };
             this.ApplyComplete += (s, e) =>
             {
-                // Ends the process at once, so the lines after Dispatcher.Run run only if the
-                // dispatcher stops first.
-                Environment.Exit(0);
+                // Shuts the dispatcher down on its own thread, so Run goes on to quit the engine
+                // with Apply's status.
+                _applyStatus = e.Status;
+                BootstrapperDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(BootstrapperDispatcher.InvokeShutdown));
             };
 
             this.Engine.Detect();
             Dispatcher.Run();
-            this.Engine.Quit(0);
+            this.Engine.Quit(_applyStatus);
         }
     }
 }

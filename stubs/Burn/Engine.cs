@@ -35,6 +35,11 @@ namespace Burn
         public Dictionary<string, RequestState> PackagePlans { get; } = new Dictionary<string, RequestState>();
 
         /// <summary>
+        /// Packages whose execution fails, as an MSI that ends with error 1603 does; Apply stops there.
+        /// </summary>
+        public HashSet<string> FailingPackages { get; } = new HashSet<string>();
+
+        /// <summary>
         /// Carries out the requests in order until Quit, and returns Quit's exit code.
         /// </summary>
         public int Run()
@@ -119,16 +124,18 @@ namespace Burn
         {
             Request("Apply", () =>
             {
+                int status = 0;
                 Application.OnApplyBegin();
                 Application.OnExecuteBegin(packages.Length);
-                for (int i = 0; i < packages.Length; i++)
+                for (int i = 0; i < packages.Length && status == 0; i++)
                 {
                     Application.OnExecutePackageBegin(packages[i], true);
+                    status = FailingPackages.Contains(packages[i]) ? unchecked((int)0x80070643) : 0;
                     Application.OnExecuteProgress(packages[i], 100, (i + 1) * 100 / packages.Length);
-                    Application.OnExecutePackageComplete(packages[i], 0, ApplyRestart.None, 0);
+                    Application.OnExecutePackageComplete(packages[i], status, ApplyRestart.None, 0);
                 }
-                Application.OnExecuteComplete(0);
-                Application.OnApplyComplete(0, ApplyRestart.None);
+                Application.OnExecuteComplete(status);
+                Application.OnApplyComplete(status, ApplyRestart.None);
             });
         }
 

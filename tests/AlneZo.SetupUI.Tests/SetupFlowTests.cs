@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
+using System.Threading.Tasks;
 using Burn;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
@@ -10,25 +10,24 @@ using Engine = Burn.Engine;
 namespace AlneZo.SetupUI.Tests
 {
     /// <summary>
-    /// Program as Burn loads it, with the Engine stand-in, through planning to the request for Apply.
-    /// Apply itself is not carried out: Program ends the process when it completes.
+    /// Program as Burn loads it, with the Engine stand-in, through planning and Apply until it quits.
     /// </summary>
     public class SetupFlowTests
     {
         [Fact]
-        public void InstallPlansAlneZoRepairEndsTheRunningAppAndAsksForApply()
+        public void InstallPlansAlneZoRepairEndsTheRunningAppAndApplies()
         {
             Process app = StartApp();
             try
             {
                 var log = new StringWriter();
-                Engine engine = PlanAfterDetection(LaunchAction.Install, Display.Full, log);
+                var engine = new Engine(new[] { "AlneZo", "Other" }, log);
 
+                Assert.Equal(0, RunAfterDetection(engine, LaunchAction.Install, Display.Full));
                 Assert.Equal(RequestState.Repair, engine.PackagePlans["AlneZo"]);
                 Assert.Equal(RequestState.Present, engine.PackagePlans["Other"]);
                 Assert.Contains("PlanPackageBegin: PackageId=AlneZo, state=Repair", log.ToString());
                 Assert.True(app.WaitForExit(5000));
-                Assert.Equal("[Standard] Request: Apply", LastRequest(log));
             }
             finally
             {
@@ -44,11 +43,11 @@ namespace AlneZo.SetupUI.Tests
             Process app = StartApp();
             try
             {
-                var log = new StringWriter();
-                PlanAfterDetection(LaunchAction.Uninstall, display, log);
+                var engine = new Engine(new[] { "AlneZo", "Other" }, new StringWriter());
 
+                Assert.Equal(0, RunAfterDetection(engine, LaunchAction.Uninstall, display));
+                Assert.Equal(RequestState.Absent, engine.PackagePlans["AlneZo"]);
                 Assert.Equal(appEnded, app.WaitForExit(appEnded ? 5000 : 1000));
-                Assert.Equal("[Standard] Request: Apply", LastRequest(log));
             }
             finally
             {
@@ -56,30 +55,35 @@ namespace AlneZo.SetupUI.Tests
             }
         }
 
-        /// <summary>
-        /// Loads Program, carries out its Detect, then asks for and carries out Plan(action), as
-        /// the language window's Install or an uninstall's DetectComplete does.
-        /// </summary>
-        static Engine PlanAfterDetection(LaunchAction action, Display display, TextWriter log)
+        [Fact]
+        public void FailedApplyQuitsWithItsStatus()
         {
-            var engine = new Engine(new[] { "AlneZo", "Other" }, log);
+            var engine = new Engine(new[] { "AlneZo" }, new StringWriter());
+            engine.FailingPackages.Add("AlneZo");
+
+            Assert.Equal(unchecked((int)0x80070643), RunAfterDetection(engine, LaunchAction.Uninstall, Display.Embedded));
+        }
+
+        /// <summary>
+        /// Loads Program, carries out its Detect, then asks for Plan(action), as the language
+        /// window's Install or an uninstall's DetectComplete does, and runs the engine until Program
+        /// quits; returns the exit code that Program quits with.
+        /// </summary>
+        static int RunAfterDetection(Engine engine, LaunchAction action, Display display)
+        {
             AppDomain domain = Host.Load(engine, Host.CreateCommand(action, display));
             try
             {
                 Assert.True(engine.RunNext(10000), "Program asked for no Detect");
                 engine.Plan(action);
-                Assert.True(engine.RunNext(10000));
-                return engine;
+                Task<int> run = Task.Run(() => engine.Run());
+                Assert.True(run.Wait(10000), "Program did not quit");
+                return run.Result;
             }
             finally
             {
                 AppDomain.Unload(domain);
             }
-        }
-
-        static string LastRequest(StringWriter log)
-        {
-            return log.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None).Last(n => n.Contains("Request: "));
         }
 
         static Process StartApp()
