@@ -45,12 +45,12 @@ namespace AlneZo.SetupUI.Views
             {
                 // Each read builds a new command. Tag is set before DialogResult, which closes the
                 // dialog so the caller can read Tag.
-                return new DelegateCommand(new Action<object>((arg) =>
+                return new DelegateCommand((arg) =>
                 {
                     var window = Window.GetWindow(View);
                     window.Tag = SelectedLanguage.MixTranCode;
                     window.DialogResult = true;
-                }), new Func<object, bool>((arg) => true));
+                }, (arg) => true);
             }
         }
 
@@ -58,10 +58,10 @@ namespace AlneZo.SetupUI.Views
         {
             get 
             { 
-                return new DelegateCommand(new Action<object>((arg) =>
+                return new DelegateCommand((arg) =>
                 {
                     Window.GetWindow(View).DialogResult= false;
-                }), new Func<object, bool>((arg) => true)); 
+                }, (arg) => true); 
             }
         }
 
@@ -84,8 +84,8 @@ namespace AlneZo.SetupUI.Views
         /// <summary>
         /// Defaults to the entry matching the system language, else the first, "en".
         /// </summary>
-        SelectLanguageViewModel.CultureEx selectedLanguage = Languages.Any(n => n.IsSystenLanguage) ? Languages.First(n => n.IsSystenLanguage): Languages.First();
-        public SelectLanguageViewModel.CultureEx SelectedLanguage
+        CultureEx selectedLanguage = Languages.Any(n => n.IsSystenLanguage) ? Languages.First(n => n.IsSystenLanguage): Languages.First();
+        public CultureEx SelectedLanguage
         {
             get => selectedLanguage;
             set
